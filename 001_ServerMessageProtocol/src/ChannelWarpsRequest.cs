@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using MessageProtocolInterface;
+
+namespace Server.MessageProtocol
+{
+    /// <summary>
+    /// Request for the warps of a channel. The stream is 8 bytes: the type id followed by
+    /// ChannelId.
+    /// </summary>
+    public class ChannelWarpsRequest : IMessage
+    {
+        public const int TypeId = 43;
+
+        public int ChannelId;
+
+        public byte[] GetDataStream()
+        {
+            List<byte> tBuffer = new List<byte>();
+
+            tBuffer.AddRange(BitConverter.GetBytes(TypeId));
+            tBuffer.AddRange(BitConverter.GetBytes(ChannelId));
+
+            return tBuffer.ToArray();
+        }
+
+        public int GetTypeId()
+        {
+            return TypeId;
+        }
+
+        public void ParseDataStream(byte[] dataStream)
+        {
+            // ChannelId always follows the 4-byte type id.
+            ChannelId = BitConverter.ToInt32(dataStream, 4);
+        }
+    }
+}

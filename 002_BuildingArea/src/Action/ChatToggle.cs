@@ -1,0 +1,54 @@
+using UI;
+using UI.WindowContent;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Action
+{
+    /// <summary>
+    /// Opens or closes the chat window when its input is active.
+    /// </summary>
+    public class ChatToggle : IAction
+    {
+        public bool CanExecute()
+        {
+            return Game.GameManager.InputController.IsChatToggleActive();
+        }
+
+        /// <summary>
+        /// Ignored while the main menu is shown, while any window is open, and in scenes 0 and 1.
+        /// An open chat therefore blocks this toggle too, so the close branch below is only reached
+        /// if the chat does not count as open.
+        /// </summary>
+        public void Execute(Transform playerTransform, Character.Movement characterMovement)
+        {
+            if (Game.GameManager.CanvasManager.IsCanvasVisible(Game.CanvasName.MainMenu))
+            {
+                return;
+            }
+            if (Game.GameManager.WindowManager.IsAnyWindowOpen())
+            {
+                return;
+            }
+            if (SceneManager.GetActiveScene().buildIndex == 0 || SceneManager.GetActiveScene().buildIndex == 1)
+            {
+                return;
+            }
+            Window window;
+            if (Game.GameManager.WindowManager.TryGetWindow(WindowContentType.Chat, out window))
+            {
+                window.CloseWindow();
+                return;
+            }
+            WindowData windowData = new WindowData();
+            windowData.ContentType = WindowContentType.Chat;
+            ChatContentData data;
+            data = new ChatContentData();
+            data.Title = Localization.Manager.GetLocalizedValue("chat");
+            data.Messages = Game.GameManager.CurrentChatMessageDatabase.Database;
+            // The chat shows 5 messages per page.
+            data.PageLimit = 5;
+            WindowFactory.CreateWindow(windowData, data);
+        }
+    }
+}
