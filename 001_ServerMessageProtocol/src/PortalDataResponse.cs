@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using MessageProtocolInterface;
+
+namespace Server.MessageProtocol
+{
+    /// <summary>
+    /// Reply describing one portal of a channel, its position as floats. PortalCount is repeated in
+    /// every message, so each portal is sent as its own message.
+    /// </summary>
+    public class PortalDataResponse : IMessage
+    {
+        public const int TypeId = 71;
+
+        public int PortalCount;
+        public int WarpId;
+        public int ChannelId;
+        public float X;
+        public float Y;
+
+        public byte[] GetDataStream()
+        {
+            List<byte> tBuffer = new List<byte>();
+
+            tBuffer.AddRange(BitConverter.GetBytes(TypeId));
+            tBuffer.AddRange(BitConverter.GetBytes(PortalCount));
+            tBuffer.AddRange(BitConverter.GetBytes(WarpId));
+            tBuffer.AddRange(BitConverter.GetBytes(ChannelId));
+            tBuffer.AddRange(BitConverter.GetBytes(X));
+            tBuffer.AddRange(BitConverter.GetBytes(Y));
+
+            return tBuffer.ToArray();
+        }
+
+        public int GetTypeId()
+        {
+            return TypeId;
+        }
+
+        public void ParseDataStream(byte[] dataStream)
+        {
+            PortalCount = BitConverter.ToInt32(dataStream, 4);
+            WarpId = BitConverter.ToInt32(dataStream, 8);
+            ChannelId = BitConverter.ToInt32(dataStream, 12);
+            X = BitConverter.ToSingle(dataStream, 16);
+            Y = BitConverter.ToSingle(dataStream, 20);
+        }
+    }
+}
