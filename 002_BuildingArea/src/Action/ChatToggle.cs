@@ -16,9 +16,8 @@ namespace Action
         }
 
         /// <summary>
-        /// Ignored while the main menu is shown, while any window is open, and in scenes 0 and 1.
-        /// An open chat therefore blocks this toggle too, so the close branch below is only reached
-        /// if the chat does not count as open.
+        /// Ignored while the main menu is shown, while a window other than the chat is open, and in
+        /// scenes 0 and 1; an open chat is closed.
         /// </summary>
         public void Execute(Transform playerTransform, Character.Movement characterMovement)
         {
@@ -26,7 +25,7 @@ namespace Action
             {
                 return;
             }
-            if (Game.GameManager.WindowManager.IsAnyWindowOpen())
+            if (Game.GameManager.WindowManager.IsAnyWindowOpen() && !Game.GameManager.WindowManager.IsWindowOpen(WindowContentType.Chat))
             {
                 return;
             }

@@ -85,8 +85,8 @@ namespace BuildingArea
         }
 
         /// <summary>
-        /// Copies only owner, sale and price fields into the stored lot, then hands the incoming
-        /// object to the sign. Unknown ids are ignored.
+        /// Copies only owner, sale and price fields into the stored lot, then hands the stored lot,
+        /// which keeps its houses, to the sign. Unknown ids are ignored.
         /// </summary>
         public void UpdateLot(Lot lotToUpdate)
         {
@@ -99,7 +99,7 @@ namespace BuildingArea
                     l.Price = lotToUpdate.Price;
                     l.HousePrice = lotToUpdate.HousePrice;
 
-                    UpdateSign(lotToUpdate);
+                    UpdateSign(l);
                     return;
                 }
             }

@@ -4,6 +4,7 @@ using UnityEngine;
 using Warp;
 using NetworkManagement;
 using MessageProtocolInterface;
+using Character;
 
 namespace Channel
 {
@@ -18,6 +19,11 @@ namespace Channel
 		public int ChannelTypeId;
 		private List<Warp.Warp> warps;
 		private List<GameObject> warpGameObjects;
+		public GameObject CharacterPrefab;
+		/// <summary>
+		/// The other characters of the channel by id; the own character is the player.
+		/// </summary>
+		private Dictionary<int, GameObject> characterGameObjects = new Dictionary<int, GameObject>();
 
 		void Start()
 		{
@@ -52,6 +58,22 @@ namespace Channel
 			};
 			// No awaited response is registered for portals, unlike warps and loot.
 			NetworkManagement.NetworkManagement.UdpSocket.Send(portalMessage);
+
+			//init characters
+			ChannelCharactersRequest charactersMessage = new ChannelCharactersRequest()
+			{
+				ChannelId = Game.GameManager.CurrentChannel.Id
+			};
+
+			NetworkManagement.MessageManager.AddAwatedResponse(100, charactersMessage);
+			NetworkManagement.NetworkManagement.UdpSocket.Send(charactersMessage);
+
+			//init character positions
+			ChannelStateRequest stateMessage = new ChannelStateRequest()
+			{
+				ChannelId = Game.GameManager.CurrentChannel.Id
+			};
+			NetworkManagement.NetworkManagement.UdpSocket.Send(stateMessage);
 
 			this.CurrentChannelId = Game.GameManager.CurrentChannel.Id;
 		}
@@ -112,6 +134,54 @@ namespace Channel
 			}
 		}
 
+		/// <summary>
+		/// The own character's data goes to the player; any other character is spawned once from
+		/// CharacterPrefab and moved by the channel state from then on.
+		/// </summary>
+		public void AddCharacter(Character.Data data)
+		{
+			if (data.Id == Game.GameManager.CurrentCharacterId)
+			{
+				GameObject player = GameObject.FindGameObjectWithTag("Player");
+				if (player != null)
+				{
+					player.GetComponent<CharacterBody>().SetSpriteSheets(data);
+					player.GetComponent<Character.Controller>().Id = data.Id;
+					player.GetComponent<Character.Controller>().Username = data.Name;
+					player.transform.position = new Vector3(data.X, data.Y, 0);
+				}
+				Game.GameManager.CharacterActionManagement.SetSelectedItem(data.CharacterActionSelectedSlot);
+				return;
+			}
+
+			if (this.characterGameObjects.ContainsKey(data.Id))
+			{
+				return;
+			}
+
+			GameObject characterGameObject = (GameObject)GameObject.Instantiate(CharacterPrefab);
+			characterGameObject.GetComponent<Character.Controller>().Id = data.Id;
+			characterGameObject.GetComponent<Character.Controller>().Username = data.Name;
+			characterGameObject.transform.position = new Vector3(data.X, data.Y, 0);
+
+			CharacterBody characterBody = characterGameObject.GetComponent<CharacterBody>();
+			characterBody.Init();
+			characterBody.SetSpriteSheets(data);
+			characterBody.UpdateServerPosition(data.X, data.Y, ViewDirection.Unknown);
+			this.characterGameObjects.Add(data.Id, characterGameObject);
+		}
+
+		public bool TryGetCharacterBody(int characterId, out CharacterBody characterBody)
+		{
+			characterBody = null;
+			GameObject characterGameObject;
+			if (this.characterGameObjects.TryGetValue(characterId, out characterGameObject))
+			{
+				characterBody = characterGameObject.GetComponent<CharacterBody>();
+			}
+			return characterBody != null;
+		}
+
 		private void OnDestroy()
 		{
 			// Guards against destruction before Start has created the list.
@@ -122,6 +192,11 @@ namespace Channel
 				{
 					Destroy(warpGameObject);
 				}
+			}
+
+			foreach (GameObject characterGameObject in this.characterGameObjects.Values)
+			{
+				Destroy(characterGameObject);
 			}
 		}
 	}
