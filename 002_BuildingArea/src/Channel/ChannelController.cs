@@ -145,6 +145,7 @@ namespace Channel
 				GameObject player = GameObject.FindGameObjectWithTag("Player");
 				if (player != null)
 				{
+					player.GetComponent<CharacterBody>().Init();
 					player.GetComponent<CharacterBody>().SetSpriteSheets(data);
 					player.GetComponent<Character.Controller>().Id = data.Id;
 					player.GetComponent<Character.Controller>().Username = data.Name;
