@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,9 @@ namespace Tests
 
         protected void StartGame(int characterId = 1, int channelId = 1)
         {
+            // The game's socket hands datagrams on from thread pool work; the test host blocks some pool
+            // threads, and with as few as the cores the answers would wait for new threads.
+            ThreadPool.SetMinThreads(8, 8);
             this.Server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "world.json"));
             this.Server.Start(0);
             Example.Game.Start("127.0.0.1", this.Server.Port, characterId, channelId);

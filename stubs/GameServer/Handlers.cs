@@ -174,6 +174,7 @@ public partial class Server
                 ch.X = r.X;
                 ch.Y = r.Y;
                 ch.ViewDirection = r.ViewDirection;
+                this.moved.Add(ch.Id);
                 this.SendToChannel(ch.ChannelId, StateMessage(ch.ChannelId, 0, 1, new[] { ch }), from);
                 break;
             }

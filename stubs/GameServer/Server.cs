@@ -21,6 +21,8 @@ public partial class Server
     private readonly Dictionary<IPEndPoint, int> clients = new Dictionary<IPEndPoint, int>();
     private Socket socket;
     private Thread thread;
+    private Timer tick;
+    private HashSet<int> moved = new HashSet<int>(), movedBefore = new HashSet<int>();
     private volatile bool running;
 
     public int Port { get; private set; }
@@ -39,11 +41,13 @@ public partial class Server
         this.running = true;
         this.thread = new Thread(this.ReceiveLoop) { IsBackground = true, Name = "GameServer" };
         this.thread.Start();
+        this.tick = new Timer(this.Tick, null, 100, 100);
     }
 
     public void Stop()
     {
         this.running = false;
+        this.tick?.Dispose();
         this.socket?.Close();
         this.thread?.Join(1000);
     }
@@ -69,6 +73,21 @@ public partial class Server
             {
                 Console.Error.WriteLine("bad datagram from " + from + ": " + e.Message);
             }
+        }
+    }
+
+    /// <summary>
+    /// Every 100 ms: a character that sent positions in the tick before and none since has its position repeated to
+    /// its channel once; the client stops another character's walk when its position repeats.
+    /// </summary>
+    private void Tick(object state)
+    {
+        lock (this.gate)
+        {
+            foreach (CharacterData c in this.movedBefore.Except(this.moved).Select(this.world.Character).Where(c => c != null))
+                this.SendToChannel(c.ChannelId, StateMessage(c.ChannelId, 0, 1, new[] { c }));
+            this.movedBefore = this.moved;
+            this.moved = new HashSet<int>();
         }
     }
 
