@@ -152,8 +152,10 @@ namespace Tests
             Command("slot 2");
             Assert.Contains("Sow", Command("f"));
             Shown("FieldBottom (7.36, -7.68) sprite=1_seeds_bottom");
+            Shown("FieldTop (7.36, -7.36) sprite=0_seeds_top");
             Run("slot 3", "f");
             Shown("FieldBottom (7.36, -7.68) sprite=1_water_bottom");
+            Shown("FieldTop (7.36, -7.36) sprite=0_water_top");
             Run("w 1", "f");
             Shown("FieldTop (7.04, -7.04) sprite=0_water_top");
 

@@ -233,14 +233,9 @@ namespace NetworkManagement
 					foreach (BuildingAreaFarmAreaFieldDataResponse m in messages)
 					{
 						FarmAreaField field = new FarmAreaField { LotId = m.LotId, X = m.FarmAreaFieldX, Y = m.FarmAreaFieldY, PlantId = m.PlantId, PlantType = (BuildingArea.PlantType)m.PlantType };
-						if (fieldController.TryGetFarmAreaFieldGameObject(field.LotId, field.X, field.Y, out _))
-						{
-							fieldController.UpdateFarmField(field);
-						}
-						else
-						{
-							fieldController.BuildFarmAreaField(field);
-						}
+						// A shown field is replaced: UpdateFarmField only suits the field CreateFarmField has just made.
+						fieldController.DestroyFarmField(field.LotId, field.X, field.Y);
+						fieldController.BuildFarmAreaField(field);
 					}
 					break;
 
