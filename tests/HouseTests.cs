@@ -133,6 +133,18 @@ namespace Tests
             Answered("f");
             Assert.Single(ScreenLines("Furniture (1.76, -2.24)"));
             Assert.Equal(8, Furniture().Length);
+
+            // The server refuses a piece on tiles that the sofa holds; once it is gone the table takes them.
+            Example.Game.Command("d 32");
+            Example.Game.Command("w 14");
+            Answered("f");
+            Assert.Equal(8, Furniture().Length);
+            Answered("r");
+            Answered("f");
+            string[] screen = Host.Screen().Split('\n');
+            Assert.Equal("Furniture (2.72, -1.60)", Furniture().Last());
+            Assert.Equal(new[] { "  TopLeft (2.56, -1.44) sprite=0_top_left", "  TopRight (2.88, -1.44) sprite=1_top_right", "  BottomLeft (2.56, -1.76) sprite=2_bottom_left",
+                "  BottomRight (2.88, -1.76) sprite=3_bottom_right" }, screen.Skip(Array.LastIndexOf(screen, "Furniture (2.72, -1.60)") + 1).Take(4));
         }
 
         [Fact]

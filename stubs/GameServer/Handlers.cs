@@ -222,7 +222,7 @@ public partial class Server
         if (field != null) this.world.Fields.Remove(field);
     }
 
-    /// <summary>A tool or seed on a lot tile (LotId > 0), or furniture placed in the sender's house (LotId 0).</summary>
+    /// <summary>A tool or seed on a lot tile (LotId > 0), or furniture placed in the sender's house (LotId 0) on free tiles.</summary>
     private void UseItem(IPEndPoint from, ItemUseRequest r, int me, CharacterData ch)
     {
         ItemRule rule = this.world.Rule(r.ItemId);
@@ -246,6 +246,8 @@ public partial class Server
         }
         ChannelData channel = ch == null ? null : this.world.Channel(ch.ChannelId);
         if (rule.Width <= 0 || channel == null || channel.TypeId != 2) return;
+        // One piece a tile: refused when its tiles meet another item's.
+        if (this.world.HouseItems.Exists(i => i.HouseId == channel.ReferenceId && r.X < i.X + i.Width && i.X < r.X + rule.Width && r.Y < i.Y + i.Height && i.Y < r.Y + rule.Height)) return;
         HouseItemData item = new HouseItemData { HouseId = channel.ReferenceId, ItemId = r.ItemId, X = r.X, Y = r.Y, Width = rule.Width, Height = rule.Height };
         this.world.HouseItems.Add(item);
         this.Broadcast(from, ch, HouseItemMessage(item, 1));
