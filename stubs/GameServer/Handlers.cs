@@ -119,7 +119,7 @@ public partial class Server
             case HouseItemRemoveRequest.TypeId:
             {
                 HouseItemRemoveRequest r = Parse<HouseItemRemoveRequest>(data);
-                HouseItemData item = w.HouseItems.Find(i => i.HouseId == r.HouseId && r.X >= i.X && r.X < i.X + i.Width && r.Y >= i.Y && r.Y < i.Y + i.Height);
+                HouseItemData item = w.HouseItem(r.HouseId, r.X, r.Y, 1, 1);
                 if (item == null) return;
                 w.HouseItems.Remove(item);
                 this.Broadcast(from, ch, new HouseItemRemoveResponse { HouseId = item.HouseId, X = item.X, Y = item.Y });
@@ -247,7 +247,7 @@ public partial class Server
         ChannelData channel = ch == null ? null : this.world.Channel(ch.ChannelId);
         if (rule.Width <= 0 || channel == null || channel.TypeId != 2) return;
         // One piece a tile: refused when its tiles meet another item's.
-        if (this.world.HouseItems.Exists(i => i.HouseId == channel.ReferenceId && r.X < i.X + i.Width && i.X < r.X + rule.Width && r.Y < i.Y + i.Height && i.Y < r.Y + rule.Height)) return;
+        if (this.world.HouseItem(channel.ReferenceId, r.X, r.Y, rule.Width, rule.Height) != null) return;
         HouseItemData item = new HouseItemData { HouseId = channel.ReferenceId, ItemId = r.ItemId, X = r.X, Y = r.Y, Width = rule.Width, Height = rule.Height };
         this.world.HouseItems.Add(item);
         this.Broadcast(from, ch, HouseItemMessage(item, 1));

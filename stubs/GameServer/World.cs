@@ -41,6 +41,8 @@ public class World
     public HouseData House(int id) { return this.Houses.Find(h => h.Id == id); }
     public ItemRule Rule(int itemId) { return this.ItemRules.Find(r => r.ItemId == itemId); }
     public FieldData Field(int lotId, int x, int y) { return this.Fields.Find(f => f.LotId == lotId && f.X == x && f.Y == y); }
+    /// <summary>The first item of the house whose tiles meet the tiles x..x+width-1, y..y+height-1.</summary>
+    public HouseItemData HouseItem(int houseId, int x, int y, int width, int height) { return this.HouseItems.Find(i => i.HouseId == houseId && x < i.X + i.Width && i.X < x + width && y < i.Y + i.Height && i.Y < y + height); }
 }
 
 /// <summary>A building area and which of its sides are open.</summary>
