@@ -100,6 +100,15 @@ namespace Tests
             Assert.Equal(25, Faced());
             Example.Game.Command("s 12");
             Assert.Null(Faced());
+
+            // A chair placed between the table and the sofa: walking on to face the sofa, then leaving
+            // the chair, keeps the sofa current.
+            Example.Game.Command("a 2");
+            Example.Game.Command("w 12");
+            Example.Game.Command("slot 4");
+            Answered("f");
+            Example.Game.Command("d 16");
+            Assert.Equal(25, Faced());
         }
 
         [Fact]

@@ -131,8 +131,8 @@ namespace BuildingArea
 		}
 
 		/// <summary>
-		/// Houses whose lot has no object yet are skipped silently. Every call also appends to
-		/// lot.Houses, so rebuilding adds the same house again.
+		/// Houses whose lot has no object yet are skipped silently. A house of the same id already in
+		/// lot.Houses is replaced, so rebuilding adds no duplicate.
 		/// </summary>
 		public void BuildHouse(House house)
 		{
@@ -140,6 +140,7 @@ namespace BuildingArea
 			if (GetLotController().TryGetLotArea(house.LotId, out lotGameObject))
 			{
 				Lot lot = lotGameObject.GetComponent<LotData>().Lot;
+				lot.Houses.RemoveAll(h => h.Id == house.Id);
 				lot.Houses.Add(house);
 
 				// Tiles are 0.32 units, 1-based within the lot, and offset by 4 tiles. For

@@ -100,12 +100,15 @@ namespace BuildingArea
 				farmAreaFieldDataContainer.FarmAreaField = farmAreaField;
 
 				// Grown fields get a Crop component and are registered both globally and with the
-				// area for cleanup. A repeated update of a grown field adds a second Crop.
+				// area for cleanup, once: a repeated update of a grown field keeps its one Crop.
 				if (farmAreaFieldDataContainer.FarmAreaField.IsInteractable)
 				{
-					farmAreaFieldGameObject.AddComponent<Crop>();
-					Game.InteractableObjectManager.AddInteractableObject(farmAreaFieldGameObject);
-					GetBuildingAreaController().AddInteractableObject(farmAreaFieldGameObject);
+					if (farmAreaFieldGameObject.GetComponent<Crop>() == null)
+					{
+						farmAreaFieldGameObject.AddComponent<Crop>();
+						Game.InteractableObjectManager.AddInteractableObject(farmAreaFieldGameObject);
+						GetBuildingAreaController().AddInteractableObject(farmAreaFieldGameObject);
+					}
 				}
 				else
 				{

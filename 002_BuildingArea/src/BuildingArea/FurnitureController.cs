@@ -77,12 +77,16 @@ namespace BuildingArea
 		}
 
 		/// <summary>
-		/// All parts are reset to no collision first, so a reused object keeps no colliders from an
-		/// earlier size. Sizes other than 1x1, 1x2, 2x1 and 2x2 get no sprites.
+		/// All parts are reset to no collision and no sprite first, so a reused object keeps no
+		/// colliders or sprites from an earlier size. Sizes other than 1x1, 1x2, 2x1 and 2x2 get no sprites.
 		/// </summary>
 		private void loadSprite()
 		{
 			this.initPartColliders();
+			foreach (GameObject part in new[] { this.TopLeft, this.TopRight, this.BottomLeft, this.BottomRight })
+			{
+				part.GetComponent<SpriteRenderer>().sprite = null;
+			}
 			Sprite[] sprites = this.getSprites();
 
 			// A 1x1 item with one sprite (such as a sitting pose) fills only the bottom part.
@@ -170,12 +174,15 @@ namespace BuildingArea
 		public void TriggerExit()
 		{
 			this.CollidingCount--;
-			// The shared item is cleared only when the last part is left.
+			// The shared item is cleared only when the last part is left, and only if it is this
+			// furniture's: another furniture the player still touches and faces keeps it.
 			if (this.CollidingCount == 0)
 			{
 				this.CollidingPartTransform = null;
-				// The player is no longer colliding with any furniture object.
-				FurnitureController.CurrentHouseItem = null;
+				if (FurnitureController.CurrentHouseItem == this.houseItem)
+				{
+					FurnitureController.CurrentHouseItem = null;
+				}
 				// Notify the HouseController (and whatever) that the current furntiure object is gone.
 				OnUpdatePlayerCollisionCounter?.Invoke(this, null);
 			}

@@ -25,7 +25,7 @@ namespace BuildingArea
         /// <summary>
         /// Each fade starts from the current alpha. A fade started on enter is not stopped on exit,
         /// so two running coroutines can both write the colour until the older one ends. The loop
-        /// ends before t reaches 1, so the last frame stays just short of the target.
+        /// ends before t reaches 1, so the target is written once it ends.
         /// </summary>
         private IEnumerator FadeTo(float aValue, float aTime)
         {
@@ -36,6 +36,7 @@ namespace BuildingArea
                 tilemapRenderer.material.color = newColor;
                 yield return null;
             }
+            tilemapRenderer.material.color = new Color(1, 1, 1, aValue);
         }
     }
 }

@@ -131,6 +131,7 @@ namespace Channel
 				{
 					this.warpGameObjects.Remove(removeObject);
 				}
+				this.warps.Remove(warp);
 			}
 		}
 
