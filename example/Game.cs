@@ -175,7 +175,7 @@ namespace Example
             return house != null && house.GetHouse().Id > 0;
         }
 
-        /// <summary>The Resources folder copied beside the program, else 002_BuildingArea/Resources above it.</summary>
+        /// <summary>The Resources folder copied beside the program, else BuildingArea/Resources above it.</summary>
         private static string FindResources()
         {
             string beside = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -185,7 +185,7 @@ namespace Example
             }
             for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                string candidate = Path.Combine(dir.FullName, "002_BuildingArea", "Resources");
+                string candidate = Path.Combine(dir.FullName, "BuildingArea", "Resources");
                 if (Directory.Exists(candidate))
                 {
                     return candidate;

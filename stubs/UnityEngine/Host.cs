@@ -23,7 +23,7 @@ public static class Host
     private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
     /// <summary>
-    /// The folder Resources reads (002_BuildingArea/Resources); Reset keeps it.
+    /// The folder Resources reads (BuildingArea/Resources); Reset keeps it.
     /// </summary>
     public static string ResourcesPath { get; set; }
 
