@@ -47,12 +47,8 @@ namespace BuildingArea
 
 			// create awaited response with
 			// expectedCount 1, so the response message is passed on once 1 msg was received
-
-			// BuildingAreaDataResponse id is 32
-			NetworkManagement.MessageManager.AddAwatedResponse(32);
-			// With an expected count of 1, the response is passed on as soon as one message
-			// arrives.
-			NetworkManagement.MessageManager.SetAwatedResponseExpectedCount(32, 1);
+			NetworkManagement.MessageManager.AddAwatedResponse(BuildingAreaDataResponse.TypeId);
+			NetworkManagement.MessageManager.SetAwatedResponseExpectedCount(BuildingAreaDataResponse.TypeId, 1);
 			NetworkManagement.NetworkManagement.UdpSocket.Send(buildingAreaDataRequest);
 		}
 

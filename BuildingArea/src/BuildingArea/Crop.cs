@@ -37,7 +37,7 @@ namespace BuildingArea
 				};
 
 				NetworkManagement.NetworkManagement.UdpSocket.Send(cropMessage);
-				GameObject.FindObjectOfType<Audio.AudioManager>().Play("Loot");
+				GameObject.FindObjectOfType<Audio.AudioManager>().Play(Audio.AudioNameConstant.LOOT);
 			}
 		}
 

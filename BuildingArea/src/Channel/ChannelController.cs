@@ -38,7 +38,7 @@ namespace Channel
 
 			// Registers the expected response before sending, so the reply is recognised even if
 			// it arrives right after the send.
-			NetworkManagement.MessageManager.AddAwatedResponse(44, warpsMessage);
+			NetworkManagement.MessageManager.AddAwatedResponse(ChannelWarpsResponse.TypeId, warpsMessage);
 			NetworkManagement.NetworkManagement.UdpSocket.Send(warpsMessage);
 
 
@@ -48,7 +48,7 @@ namespace Channel
 				ChannelId = Game.GameManager.CurrentChannel.Id
 			};
 
-			NetworkManagement.MessageManager.AddAwatedResponse(121, lootMessage);
+			NetworkManagement.MessageManager.AddAwatedResponse(ChannelLootObjectsResponse.TypeId, lootMessage);
 			NetworkManagement.NetworkManagement.UdpSocket.Send(lootMessage);
 
 			//init portals
@@ -65,7 +65,7 @@ namespace Channel
 				ChannelId = Game.GameManager.CurrentChannel.Id
 			};
 
-			NetworkManagement.MessageManager.AddAwatedResponse(100, charactersMessage);
+			NetworkManagement.MessageManager.AddAwatedResponse(ChannelCharactersResponse.TypeId, charactersMessage);
 			NetworkManagement.NetworkManagement.UdpSocket.Send(charactersMessage);
 
 			//init character positions

@@ -106,7 +106,7 @@ namespace CharacterDesigner
         /// </summary>
         private void previous(ref int index, int maxValue)
         {
-            FindObjectOfType<AudioManager>().Play("ButtonClick");
+            FindObjectOfType<AudioManager>().Play(AudioNameConstant.BUTTON_CLICK);
             if (index > 1)
             {
                 index--;
@@ -122,7 +122,7 @@ namespace CharacterDesigner
         /// </summary>
         private void next(ref int index, int maxValue)
         {
-            FindObjectOfType<AudioManager>().Play("ButtonClick");
+            FindObjectOfType<AudioManager>().Play(AudioNameConstant.BUTTON_CLICK);
             if ((index + 1) <= maxValue)
             {
                 index++;
@@ -176,7 +176,7 @@ namespace CharacterDesigner
 
         public void DisplayErrorMessage(string errorMessage)
         {
-            FindObjectOfType<AudioManager>().Play("MessageError");
+            FindObjectOfType<AudioManager>().Play(AudioNameConstant.MESSAGE_ERROR);
             ErrorMessage.GetComponent<ErrorMessageController>().DisplayErrorMessage(errorMessage);
         }
 
@@ -191,7 +191,7 @@ namespace CharacterDesigner
         /// </summary>
         public void ConfirmButtonAction()
         {
-            FindObjectOfType<AudioManager>().Play("ButtonClick");
+            FindObjectOfType<AudioManager>().Play(AudioNameConstant.BUTTON_CLICK);
 
             HideErrorMessage();
 
@@ -205,10 +205,10 @@ namespace CharacterDesigner
                     CharacterEyes = eyes
                 };
 
-                // The awaited response is registered before sending so a fast reply for message
-                // type 24 finds it already expected.
-                MessageManager.AddAwatedResponse(24, characterCreateRequest);
-                MessageManager.SetAwatedResponseExpectedCount(24, 1);
+                // The awaited response is registered before sending so a fast reply finds it
+                // already expected.
+                MessageManager.AddAwatedResponse(CharacterCreateResponse.TypeId, characterCreateRequest);
+                MessageManager.SetAwatedResponseExpectedCount(CharacterCreateResponse.TypeId, 1);
 
                 NetworkManagement.NetworkManagement.UdpSocket.Send(characterCreateRequest);
             }
@@ -224,7 +224,7 @@ namespace CharacterDesigner
         /// </summary>
         public void CancelButtonAction()
         {
-            FindObjectOfType<AudioManager>().Play("ButtonClick");
+            FindObjectOfType<AudioManager>().Play(AudioNameConstant.BUTTON_CLICK);
 
             Init();
 
