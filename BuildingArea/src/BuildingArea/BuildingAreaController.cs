@@ -147,7 +147,7 @@ namespace BuildingArea
 				float lotGameObjectY = (((house.Y - 1) * -1) * 0.32f - lot.Y * 0.32f) - 0.64f;
 
 				// instantiate prefab
-				GameObject gameObject = (GameObject)GameObject.Instantiate(HousePrefab);
+				GameObject gameObject = GameObject.Instantiate(HousePrefab);
 				// position of new house prefab
 				gameObject.transform.position = new Vector3(lotGameObjectX, lotGameObjectY, 0);
 

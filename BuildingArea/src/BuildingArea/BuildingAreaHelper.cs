@@ -37,8 +37,8 @@ namespace BuildingArea
 			Lot lot;
 			if (TryGetCurrentLot(characterX, characterY, out lot))
 			{
-				coordinates.x = characterX - (int)lot.X + 1;
-				coordinates.y = characterY - (int)lot.Y + 1;
+				coordinates.x = characterX - lot.X + 1;
+				coordinates.y = characterY - lot.Y + 1;
 			}
 			return coordinates;
 		}

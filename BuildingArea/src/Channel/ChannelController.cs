@@ -95,7 +95,7 @@ namespace Channel
 		private void InstantiateWarpGameObject(Warp.Warp warp)
 		{
 			// instantiate prefab
-			GameObject prefab = (GameObject)GameObject.Instantiate(WarpPrefab);
+			GameObject prefab = GameObject.Instantiate(WarpPrefab);
 
 			// set values on prefab
 			prefab.GetComponent<WarpController>().Warp = warp;
@@ -161,7 +161,7 @@ namespace Channel
 				return;
 			}
 
-			GameObject characterGameObject = (GameObject)GameObject.Instantiate(CharacterPrefab);
+			GameObject characterGameObject = GameObject.Instantiate(CharacterPrefab);
 			characterGameObject.GetComponent<Character.Controller>().Id = data.Id;
 			characterGameObject.GetComponent<Character.Controller>().Username = data.Name;
 			characterGameObject.transform.position = new Vector3(data.X, data.Y, 0);

@@ -88,7 +88,7 @@ namespace Character
                 if (spriteIndex < currentSprite.Length)
                 {
                     Sprite newSprite = currentSprite[spriteIndex];
-                    if ((bool)newSprite)
+                    if (newSprite)
                     {
                         spriteRenderer.sprite = newSprite;
                     }
