@@ -41,8 +41,7 @@ namespace Action
             }
             WindowData windowData = new WindowData();
             windowData.ContentType = WindowContentType.Chat;
-            ChatContentData data;
-            data = new ChatContentData();
+            ChatContentData data = new ChatContentData();
             data.Title = Localization.Manager.GetLocalizedValue("chat");
             data.Messages = Game.GameManager.CurrentChatMessageDatabase.Database;
             // The chat shows 5 messages per page.

@@ -41,8 +41,7 @@ namespace Action
             }
             WindowData windowData = new WindowData();
             windowData.ContentType = WindowContentType.Equipment;
-            EquipmentContentData data;
-            data = new EquipmentContentData();
+            EquipmentContentData data = new EquipmentContentData();
             data.Title = Localization.Manager.GetLocalizedValue("equipment");
             data.Equipment = Game.GameManager.CurrentItemDatabase.Database;
             WindowFactory.CreateWindow(windowData, data);

@@ -1,4 +1,3 @@
-using BuildingArea;
 using UnityEngine;
 
 namespace BuildingArea
@@ -43,8 +42,7 @@ namespace BuildingArea
             switch (collisionType)
             {
                 case CollisionType.CollisionWithOffsetUp:
-                    var colliderForCollition1 = GetComponents<BoxCollider2D>();
-                    foreach (var col in colliderForCollition1)
+                    foreach (var col in GetComponents<BoxCollider2D>())
                     {
                         col.enabled = true;
                         if (col.isTrigger == false)
@@ -55,8 +53,7 @@ namespace BuildingArea
                     }
                     break;
                 case CollisionType.CollisionWithOffsetDown:
-                    var colliderForCollition2 = GetComponents<BoxCollider2D>();
-                    foreach (var col in colliderForCollition2)
+                    foreach (var col in GetComponents<BoxCollider2D>())
                     {
                         col.enabled = true;
                         if (col.isTrigger == false)
@@ -67,8 +64,7 @@ namespace BuildingArea
                     }
                     break;
                 case CollisionType.CollisionWithOffsetUpAndDown:
-                    var colliderForCollition3 = GetComponents<BoxCollider2D>();
-                    foreach (var col in colliderForCollition3)
+                    foreach (var col in GetComponents<BoxCollider2D>())
                     {
                         col.enabled = true;
                         if (col.isTrigger == false)
@@ -81,8 +77,7 @@ namespace BuildingArea
                     }
                     break;
                 case CollisionType.FullCollision:
-                    var colliderForCollition4 = GetComponents<BoxCollider2D>();
-                    foreach (var col in colliderForCollition4)
+                    foreach (var col in GetComponents<BoxCollider2D>())
                     {
                         col.enabled = true;
                         if (col.isTrigger == false)
@@ -95,8 +90,7 @@ namespace BuildingArea
                 // Triggers are disabled too, so this tile no longer reports enter or exit to the
                 // controller.
                 case CollisionType.NoCollision:
-                    var colliderForCollition5 = GetComponents<BoxCollider2D>();
-                    foreach (var col in colliderForCollition5)
+                    foreach (var col in GetComponents<BoxCollider2D>())
                     {
                         col.enabled = false;
                     }

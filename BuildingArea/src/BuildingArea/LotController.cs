@@ -137,13 +137,11 @@ namespace BuildingArea
             go.transform.position = new Vector3(x, y, 0f);
             Sprite topSprite;
             if (fenceSprites.TryGetValue($"{sprite}_top", out topSprite)){
-                GameObject top = go.transform.Find("Top").gameObject;
                 go.transform.Find("Top").GetComponent<SpriteRenderer>().sprite = topSprite;
             }
             Sprite bottomSprite;
             if(fenceSprites.TryGetValue($"{sprite}_bottom", out bottomSprite))
             {
-                GameObject bottom = go.transform.Find("Bottom").gameObject;
                 go.transform.Find("Bottom").GetComponent<SpriteRenderer>().sprite = bottomSprite;
             }
             go.transform.GetChild(0).gameObject.GetComponent<BoxCollider2D>().size = collisionSize;
