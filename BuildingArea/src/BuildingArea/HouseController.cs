@@ -120,8 +120,8 @@ namespace BuildingArea
         public void PlaceHouseItem(HouseItem houseItem)
         {
 
-            float x = houseItem.X * 0.32f + 0.32f / 2;
-            float y = houseItem.Y * 0.32f * -1;
+            float x = houseItem.X * HouseItem.WIDTH_PER_UNIT + HouseItem.WIDTH_PER_UNIT / 2;
+            float y = houseItem.Y * HouseItem.HEIGHT_PER_UNIT * -1;
             GameObject go = Instantiate(FurniturePrefab);
             go.transform.position = new Vector3(x, y, 0f);
             go.GetComponent<FurnitureController>().HouseItem = houseItem;

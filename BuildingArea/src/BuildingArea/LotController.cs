@@ -186,8 +186,8 @@ namespace BuildingArea
             // edge lies at -4.16 and endX at 6.4.
             float startX = lot.X * 0.32f;
             float startY = lot.Y * 0.32f * -1;
-            int verticalFencesCount = lot.Width;
-            int horizontalFencesCount = lot.Height * 2;
+            int horizontalFencesCount = lot.Width;
+            int verticalFencesCount = lot.Height * 2;
 
             float bottomHouseDoorY = startY - (lot.Height * 0.32f);
             float endX = startX + lot.Width * 0.32f;
@@ -205,9 +205,9 @@ namespace BuildingArea
 
             // Starting at 1 and stopping before Width leaves the corner positions to the corner
             // pieces below.
-            for (var i = 1; i < verticalFencesCount; i++)
+            for (var i = 1; i < horizontalFencesCount; i++)
             {
-                float fenceX = startX + (i * 0.32f);
+                float fenceX = startX + (i * Fence.HorizontalStepSize);
                 CreateFence(fenceX, startY, "horizontal", Fence.CollisionSizeHorizontal, lotAreaGameObject);
                 // Bottom pieces 3 to 6 are left out, so this gap only exists when the lot is wider
                 // than 6 tiles.
@@ -217,9 +217,9 @@ namespace BuildingArea
                 }
             }
 
-            for (var i = 1; i < horizontalFencesCount; i++)
+            for (var i = 1; i < verticalFencesCount; i++)
             {
-                float fenceY = startY + (i * 0.16f * -1);
+                float fenceY = startY + (i * Fence.VerticalStepSize * -1);
                 CreateFence(startX, fenceY, "vertical", Fence.CollisionSizeVertical, lotAreaGameObject);
                 CreateFence(endX, fenceY, "vertical", Fence.CollisionSizeVertical, lotAreaGameObject);
             }
@@ -232,8 +232,8 @@ namespace BuildingArea
             //corners
             CreateFence(startX, startY, "top_left", Fence.CollisionSizeDefault, lotAreaGameObject);
             CreateFence(startX + lot.Width * 0.32f, startY, "top_right", Fence.CollisionSizeDefault, lotAreaGameObject);
-            CreateFence(startX, startY + lot.Height * 2 * 0.16f * -1, "bottom_left", Fence.CollisionSizeDefault, lotAreaGameObject);
-            CreateFence(startX + lot.Width * 0.32f, startY + lot.Height * 2 * 0.16f * -1, "bottom_right", Fence.CollisionSizeDefault, lotAreaGameObject);
+            CreateFence(startX, startY + lot.Height * 2 * Fence.VerticalStepSize * -1, "bottom_left", Fence.CollisionSizeDefault, lotAreaGameObject);
+            CreateFence(startX + lot.Width * 0.32f, startY + lot.Height * 2 * Fence.VerticalStepSize * -1, "bottom_right", Fence.CollisionSizeDefault, lotAreaGameObject);
 
             //house For Sale SIGN
             float signX = startX + 0.32f;

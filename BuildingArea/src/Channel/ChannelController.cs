@@ -95,11 +95,11 @@ namespace Channel
 		private void InstantiateWarpGameObject(Warp.Warp warp)
 		{
 			// instantiate prefab
-			GameObject prefab = GameObject.Instantiate(WarpPrefab);
+			GameObject warpGameObject = GameObject.Instantiate(WarpPrefab);
 
 			// set values on prefab
-			prefab.GetComponent<WarpController>().Warp = warp;
-			this.warpGameObjects.Add(prefab);
+			warpGameObject.GetComponent<WarpController>().Warp = warp;
+			this.warpGameObjects.Add(warpGameObject);
 		}
 
 		public void AddWarp(Warp.Warp warp)
