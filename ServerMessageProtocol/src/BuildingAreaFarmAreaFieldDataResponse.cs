@@ -52,9 +52,7 @@ namespace Server.MessageProtocol
             FarmAreaFieldY = BitConverter.ToInt32(dataStream, 16);
             PlantId = BitConverter.ToInt32(dataStream, 20);
             PlantType = BitConverter.ToInt32(dataStream, 24);
-            // The third argument is the character count to decode. It holds TypeId, whose value is
-            // 36, so it matches the length of the GUID text only while TypeId stays 36.
-            TransmissionId = new Guid(new string(System.Text.Encoding.UTF8.GetChars(dataStream, 28, TypeId)));
+            TransmissionId = new Guid(new string(System.Text.Encoding.UTF8.GetChars(dataStream, 28, 36)));
         }
     }
 }
